@@ -9,7 +9,7 @@ namespace jp.sytelio.file.csv
 	/* ----------------------------------------------------------------
 	   FTary2csv.DLL との接続クラス
 	   ---------------------------------------------------------------- */
-	class CFTary2csv
+	partial class CFTary2csv
 	{
 		/// <summary>
 		/// Entry points are bound by their decorated C++ names, so a change to any native signature

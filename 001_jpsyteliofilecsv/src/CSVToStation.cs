@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Text;
 using FileIO = jp.sytelio.file.csv.CFTary2csv;
 
-using freetrain.util;
 using freetrain.contributions;
 using freetrain.contributions.others;
 using freetrain.world;

@@ -10,13 +10,10 @@ using freetrain.world.rail;
 
 namespace jp.sytelio.file.csv
 {
-	class CFTary2csv
+	partial class CFTary2csv
 	{
 		[DllImport("FTary2csv.dll", EntryPoint="?FT_CreateFile_WRITE@@YAPAXXZ", ExactSpelling=false)]
 		public static extern IntPtr FT_CreateFile_WRITE();
-		[DllImport("FTary2csv.dll", EntryPoint="?FT_CloseHandle@@YAHPAX@Z", ExactSpelling=false)]
-		public static extern int FT_CloseHandle(
-			IntPtr h);
 		[DllImport("FTary2csv.dll", EntryPoint="?FT_WriteSTB@@YAHPAXPADHHH1@Z", ExactSpelling=false)]
 		public static extern int FT_WriteSTB(
 			IntPtr h,
