@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using freetrain;
 using freetrain.contributions;
 using freetrain.world;
 using freetrain.world.rail;
@@ -28,12 +29,13 @@ public class StationCsvTests
 		new Station( "Nishi", new Location( 12, 12, 1 ), new StationContribution( "st" ) );
 	}
 
+	// 本体の代役の起動と同じく、プラグインのフォルダの plugin.xml から組み込んだファイルメニュー
+	static Menu.MenuItemCollection fileMenu() {
+		return MainWindow.createMenu( Path.GetDirectoryName( typeof( CSVToStation ).Assembly.Location ) ).MenuItems[0].MenuItems;
+	}
+
 	static void click( string caption ) {
-		MainMenu menu = new MainMenu();
-		menu.MenuItems.Add( "ファイル" );
-		new CSVToStation( null ).mergeMenu( menu );
-		new StationToCSV( null ).mergeMenu( menu );
-		menu.MenuItems[0].MenuItems.Cast<MenuItem>().Single( i => i.Text == caption ).PerformClick();
+		fileMenu().Cast<MenuItem>().Single( i => i.Text == caption ).PerformClick();
 	}
 
 	// 駅データ読込 → 取り込み位置に x, y → 実行
@@ -48,6 +50,11 @@ public class StationCsvTests
 	// 置かれたホーム: "位置 方向 長さ"
 	static string[] placed() {
 		return World.world.platforms.Select( p => p.location + " " + p.direction.index + " " + p.length ).OrderBy( s => s ).ToArray();
+	}
+
+	[Fact]
+	public void start_puts_both_items_into_the_file_menu() {
+		Assert.Equal( new[] { "駅データ読込", "駅データ保存" }, fileMenu().Cast<MenuItem>().Select( i => i.Text ) );
 	}
 
 	[Fact]
