@@ -15,18 +15,18 @@ public class StationCsvTests
 {
 	// save_… の世界 (16 x 16 x 4、水面 1) を書いた station.csv: 1 セル 200、y は 16 から数え、z は水面から
 	const string CSV =
-		"ST,Higashi,st\r\n,SB,500,2700,0\r\n" +
+		"ST,東駅,st\r\n,SB,500,2700,0\r\n" +
 		",,FB,300,1600,0,300,2000\r\n" +
 		",,FB,1400,2100,0,600,2100\r\n" +
-		"ST,Nishi,st\r\n,SB,2500,700,0\r\n" +
+		"ST,西駅,st\r\n,SB,2500,700,0\r\n" +
 		",,FB,2500,1400,200,2500,1000\r\n" +
 		",,FB,1600,500,0,2200,500\r\n";
 
 	public StationCsvTests() {
 		Environment.CurrentDirectory = Directory.CreateDirectory( Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() ) ).FullName;
 		World.world = new World( new Distance( 16, 16, 4 ), 1 );
-		new Station( "Higashi", new Location( 2, 2, 1 ), new StationContribution( "st" ) );
-		new Station( "Nishi", new Location( 12, 12, 1 ), new StationContribution( "st" ) );
+		new Station( "東駅", new Location( 2, 2, 1 ), new StationContribution( "st" ) );
+		new Station( "西駅", new Location( 12, 12, 1 ), new StationContribution( "st" ) );
 	}
 
 	// 本体の代役の起動と同じく、プラグインのフォルダの plugin.xml から組み込んだファイルメニュー
@@ -69,13 +69,24 @@ public class StationCsvTests
 		Assert.Equal( CSV, File.ReadAllText( "station.csv" ) );
 	}
 
+	// 駅名は UTF-8 の日本語。取り込み位置 3, 2 で x に 3、y に 2 ずれる
 	[Fact]
-	public void load_places_the_platforms_of_the_file() {
+	public void load_places_the_platforms_of_the_file_from_the_typed_origin() {
 		File.WriteAllText( "station.csv", CSV );
+
+		load( 3, 2 );
+
+		Assert.Equal( new[] { "(13,15,1) 6 3", "(15,12,2) 0 2", "(4,8,1) 4 2", "(6,7,1) 2 4" }, placed() );
+	}
+
+	// 日本語の駅名の後で、最後の行に改行がない: 読み終わりに行を先頭へ詰め直す
+	[Fact]
+	public void load_places_a_last_row_without_line_end_after_japanese_names() {
+		File.WriteAllText( "station.csv", CSV.TrimEnd() );
 
 		load( 0, 0 );
 
-		Assert.Equal( new[] { "(1,6,1) 4 2", "(10,13,1) 6 3", "(12,10,2) 0 2", "(3,5,1) 2 4" }, placed() );
+		Assert.Equal( 4, World.world.platforms.Count );
 	}
 
 	[Fact]

@@ -115,7 +115,7 @@ namespace jp.sytelio.file.csv
 			while( FileIO.FT_ReadFile( m_ipFile, acBuffer, 0, BUFFERSIZE, ref intRead ) > 0 )
 			{
 				int	ctChar = 0;
-				while( ctChar < intRead )
+				while( ctChar < acBuffer.Length )
 				{
 					//--------------------------------------
 					//  バッファから1行を切り出す
@@ -137,11 +137,11 @@ namespace jp.sytelio.file.csv
 						// A line that runs past the end of the data is moved to the front of the
 						// buffer and the remainder is refilled after it, so no line is split
 						// across reads.
-						if( ctChar == intRead )
+						if( ctChar == acBuffer.Length )
 						{
 							// 残りのバッファを先頭に詰める
 							ctChar = 0;
-							while( ctStart < intRead )
+							while( ctStart < acBuffer.Length )
 							{
 								acBuffer[ctChar++] = acBuffer[ctStart++];
 							}
@@ -151,7 +151,7 @@ namespace jp.sytelio.file.csv
 								break;
 							}
 							// The refill count covers only the new bytes, so the kept prefix is
-							// added back to get the valid length.
+							// added back for the end-of-file test against BUFFERSIZE.
 							intRead += ctChar;
 						}
 					}
@@ -231,7 +231,7 @@ namespace jp.sytelio.file.csv
 					// m_ly; for example yy = 300 with m_ly = 64 gives 64 - 2 = 62.
 					yy = m_ly - ( yy + 100 ) / 200;
 					
-					Location	location = new Location( xx, yy, z );
+					Location	location = new Location( xx + vx, yy + vy, z );
 
 					if( World.world.isOutsideWorld(location) == true )
 					{
