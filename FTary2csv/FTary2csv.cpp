@@ -26,10 +26,16 @@ int FT_CloseHandle( void *h )
 	return h != NULL && fclose( (FILE *)h ) == 0;
 }
 
-// buf[idx] から最大 n バイト読み、buf[idx + 読んだ数] を NUL にする。読んだ数を返す
+// buf[idx] から n バイト読み、最後の文字が割れていればその残りも読んで、buf[idx + 読んだ数] を
+// NUL にする。読んだ数を返す (割れた UTF-8 だと Mono は C# の StringBuilder を前のままにする)
 int FT_ReadFile( void *h, char *buf, int idx, int n, int *read )
 {
 	*read = h != NULL ? (int)fread( buf + idx, 1, n, (FILE *)h ) : 0;
+	unsigned char	*end = (unsigned char *)buf + idx + *read;
+	int	k = 1;
+	while( k < *read && k < 4 && ( end[-k] & 0xC0 ) == 0x80 ) k++;
+	int	len = *read == 0 ? 0 : end[-k] >= 0xF0 ? 4 : end[-k] >= 0xE0 ? 3 : end[-k] >= 0xC0 ? 2 : 1;
+	if( len > k ) *read += (int)fread( end, 1, len - k, (FILE *)h );
 	buf[idx + *read] = '\0';
 	return *read;
 }

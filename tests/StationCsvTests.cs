@@ -112,11 +112,14 @@ public class StationCsvTests
 
 	[Fact]
 	public void load_places_rows_that_cross_the_read_buffer_end() {
-		// 1 セルのホームを全 256 セルに: 約 6800 バイト
+		// 1 セルのホームを全 256 セルに、y ごとに駅の行を前に置いて: 約 7300 バイト。
+		// 最初の 4096 バイトは駅の行の「央」の途中で切れる
 		StringBuilder csv = new StringBuilder();
-		for( int y = 1; y <= 16; y++ )
+		for( int y = 1; y <= 16; y++ ) {
+			csv.Append( "ST,中央駅中央駅中央駅,st\r\n" );
 			for( int x = 0; x < 16; x++ )
 				csv.Append( ",,FB," + ( 200 * x + 200 ) + "," + ( 200 * y - 100 ) + ",0," + 200 * x + "," + ( 200 * y - 100 ) + "\r\n" );
+		}
 		File.WriteAllText( "station.csv", csv.ToString() );
 
 		load( 0, 0 );

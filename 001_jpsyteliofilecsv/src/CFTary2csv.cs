@@ -20,8 +20,9 @@ namespace jp.sytelio.file.csv
 		[DllImport("FTary2csv.dll", EntryPoint="?FT_CloseHandle@@YAHPAX@Z")]
 			public static extern int FT_CloseHandle(IntPtr h);
 		/// <summary>
-		/// Fills lpBuffer starting at idx with at most nNumberOfBytesToRead bytes and reports the
-		/// count in lpNumberOfBytesRead; the caller keeps reading while the return is greater than
+		/// Fills lpBuffer from byte idx with up to nNumberOfBytesToRead bytes, and the rest of a
+		/// character cut at their end, and reports the count in lpNumberOfBytesRead; the caller
+		/// keeps reading while the return is greater than
 		/// zero.
 		/// </summary>
 		[DllImport("FTary2csv.dll", EntryPoint="?FT_ReadFile@@YAHPAXPADHHPAH@Z")]

@@ -87,13 +87,14 @@ namespace jp.sytelio.file.csv
 
 		/// <summary>
 		/// The scan runs before the form opens so the dialog shows current sizes; the handle opened
-		/// here is closed only at the end of exec.
+		/// here is closed at the end of exec, or at the next click if the dialog was cancelled.
 		/// </summary>
 		private void onClick( Object sender, EventArgs e ) {
 
 			renewLZYX();
 
-			//	テキストファイルを読み込み
+			//	テキストファイルを読み込み (中止で開いたままの前のハンドルは閉じる)
+			FileIO.FT_CloseHandle( m_ipFile );
 			m_ipFile = FileIO.FT_CreateFile_READ();
 
 			m_form = new PositionForm(this);
@@ -146,13 +147,15 @@ namespace jp.sytelio.file.csv
 								acBuffer[ctChar++] = acBuffer[ctStart++];
 							}
 							// 空いた分だけ追加する
-							if( FileIO.FT_ReadFile( m_ipFile, acBuffer, ctChar, BUFFERSIZE-ctChar, ref intRead ) == 0 )
+							// 詰めた行はネイティブ側では UTF-8 のバイトで数える
+							int	ctByte = Encoding.UTF8.GetByteCount( acBuffer.ToString( 0, ctChar ) );
+							if( FileIO.FT_ReadFile( m_ipFile, acBuffer, ctByte, BUFFERSIZE-ctByte, ref intRead ) == 0 )
 							{
 								break;
 							}
 							// The refill count covers only the new bytes, so the kept prefix is
 							// added back for the end-of-file test against BUFFERSIZE.
-							intRead += ctChar;
+							intRead += ctByte;
 						}
 					}
 
@@ -251,6 +254,7 @@ namespace jp.sytelio.file.csv
 
 			// 後処理
 			FileIO.FT_CloseHandle( m_ipFile );
+			m_ipFile = IntPtr.Zero;
 
 			return;
 		}

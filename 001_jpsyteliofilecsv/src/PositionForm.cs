@@ -137,8 +137,8 @@ public class PositionForm : Form {
 	/// </summary>
 	private void onClick_btnCancel( object sender, EventArgs e ) {
 
-		// Cancelling only closes the form; the file handle opened before it was shown is not
-		// closed here.
+		// Cancelling only closes the form; the file handle opened before it was shown is closed
+		// at the next 駅データ読込.
 		Close();
 	}
 }
