@@ -22,8 +22,7 @@ namespace jp.sytelio.file.csv
 		/// <summary>
 		/// Fills lpBuffer from byte idx with up to nNumberOfBytesToRead bytes, and the rest of a
 		/// character cut at their end, and reports the count in lpNumberOfBytesRead; the caller
-		/// keeps reading while the return is greater than
-		/// zero.
+		/// keeps reading while the return is greater than zero.
 		/// </summary>
 		[DllImport("FTary2csv.dll", EntryPoint="?FT_ReadFile@@YAHPAXPADHHPAH@Z")]
 			public static extern int FT_ReadFile(

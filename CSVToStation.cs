@@ -19,11 +19,11 @@ namespace jp.sytelio.file.csv
 		//  Worldクラスのマップについての情報
 		//---------------------------------------------------------------------
 				// Worldクラスのマップ幅
-		public int			m_wz;
 		/// <summary>
 		/// These hold the last scan made by renewLZYX and are read by PositionForm when it builds
 		/// its label.
 		/// </summary>
+		public int			m_wz;
 		public int			m_wy;
 		public int			m_wx;
 				// Locationクラスのマップ幅
@@ -65,11 +65,11 @@ namespace jp.sytelio.file.csv
 			m_ly = 0;
 			m_lx = 0;
 			
+			// Scans every cell to find the largest Location coordinates, so the cost
+			// grows with x*y*z of the world.
 			for( int z=0; z<m_wz; z++ ){
 				for( int y=0; y<m_wy; y++ ){
 					for( int x=0; x<m_wx; x++ ){
-						// Scans every cell to find the largest Location coordinates, so the cost
-						// grows with x*y*z of the world.
 						Location	loc = World.world.toXYZ(x, y, z);
 						
 						//	最大値の桁を探る
@@ -123,8 +123,8 @@ namespace jp.sytelio.file.csv
 					//--------------------------------------
 					int	ctStart = ctChar;
 					StringBuilder	acLine = new StringBuilder(BUFFERSIZE);
-					// Sets Length first so the indexer can write at any position up to BUFFERSIZE
-					// - 2.
+					// Sets Length first so the indexer can write at any position up to
+					// BUFFERSIZE - 2.
 					acLine.Length = BUFFERSIZE - 1;
 					for( int ctLine=0; ctLine < BUFFERSIZE; ctLine++ )
 					{
@@ -207,10 +207,10 @@ namespace jp.sytelio.file.csv
 					int xx = sx;
 					int yy = sy;
 
+					// The platform runs along whichever axis changes, and its length in cells
+					// is the difference divided by 200. Even directions 0, 2, 4 and 6 are
+					// chosen by the sign of that difference.
 					if( x == sx ){
-						// The platform runs along whichever axis changes, and its length in cells
-						// is the difference divided by 200. Even directions 0, 2, 4 and 6 are
-						// chosen by the sign of that difference.
 						width = ( y - sy ) / 200;
 						if( width > 0 ){
 							rot = 0;

@@ -120,10 +120,10 @@ public class PositionForm : Form {
 	/// </summary>
 	private void onClick_btnSubmit( object sender, EventArgs e ) {
 		int		intX;
-		// int.Parse throws on empty or non-numeric text, so a bad entry raises an exception out of
-		// the click handler instead of reaching exec.
 		int		intY;
 
+		// int.Parse throws on empty or non-numeric text, so a bad entry raises an exception out of
+		// the click handler instead of reaching exec.
 		intX = int.Parse(tbxXPos.Text);
 		intY = int.Parse(tbxYPos.Text);
 		
